@@ -144,14 +144,19 @@ namespace NortaNo.Tests
         }
 
         [Fact]
-        public void MainForm_MuestraElAvisoConSuTextoYLoOcultaConNull()
+        public void MainForm_MuestraElAvisoDeSoloLecturaDeProgramYLoOcultaConNull()
         {
+            // The shipped App.config keeps the licence check in force, and no check has been saved.
+            AppContext.Inicializar();
+            Assert.True(AppContext.Licencia.Enabled);
             using (var main = new MainForm())
             {
                 main.Show();
-                main.MostrarAvisoLicencia("Licencia vencida");
+                typeof(MainForm).Assembly.GetType("NortaNo.UI.Program")
+                    .GetMethod("ActualizarAvisoLicencia", BindingFlags.Static | BindingFlags.NonPublic)
+                    .Invoke(null, new object[] { main });
                 Assert.True(Control<Panel>(main, "pnlAvisoLicencia").Visible);
-                Assert.Equal("Licencia vencida", Control<Label>(main, "lblAvisoLicencia").Text);
+                Assert.StartsWith("Esta instalación tiene la licencia vencida", Control<Label>(main, "lblAvisoLicencia").Text);
                 main.MostrarAvisoLicencia(null);
                 Assert.False(Control<Panel>(main, "pnlAvisoLicencia").Visible);
             }
