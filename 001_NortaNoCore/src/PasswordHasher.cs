@@ -5,8 +5,8 @@ using System.Text;
 namespace NortaNo.Core
 {
     /// <summary>
-    /// Stored hashes depend on the exact salt-then-password order and the SHA-256 plus Base64
-    /// encoding; changing either makes every existing user fail verification.
+    /// Stored hashes are PBKDF2 with HMAC-SHA256 over 100,000 iterations, keyed by the salt's UTF-8
+    /// bytes, in Base64; changing any of these makes every existing user fail verification.
     /// </summary>
     public static class PasswordHasher
     {
@@ -23,10 +23,9 @@ namespace NortaNo.Core
 
         public static string Hash(string clave, string salt)
         {
-            using (var sha = SHA256.Create())
+            using (var kdf = new Rfc2898DeriveBytes(clave, Encoding.UTF8.GetBytes(salt), 100000, HashAlgorithmName.SHA256))
             {
-                byte[] input = Encoding.UTF8.GetBytes(salt + clave);
-                return Convert.ToBase64String(sha.ComputeHash(input));
+                return Convert.ToBase64String(kdf.GetBytes(32));
             }
         }
 

@@ -41,6 +41,10 @@ namespace NortaNo.UI
             // StatusChanged may therefore fire off the UI thread.
             if (AppContext.Licencia.Enabled)
             {
+                // The handle is made here, on the UI thread, so InvokeRequired is true on the pool
+                // thread even when the check ends before Application.Run shows the form.
+                IntPtr handle = mainForm.Handle;
+
                 // Comprueba al contacto con el servidor.
                 ThreadPool.QueueUserWorkItem(delegate { AppContext.Licencia.CheckNow(); });
 

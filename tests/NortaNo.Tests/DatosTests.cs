@@ -15,10 +15,10 @@ namespace NortaNo.Tests
             string salt = PasswordHasher.GenerarSalt();
             Assert.Equal(24, salt.Length);
             Assert.NotEqual(salt, PasswordHasher.GenerarSalt());
-            // SHA-256 of "sal" + "clave", in Base64: the order and encoding stored hashes rely on.
-            Assert.Equal("slQn9ucyr29fhJfKiwjygwdev9ir2JXJz06xcnCsLjc=", PasswordHasher.Hash("clave", "sal"));
-            Assert.True(PasswordHasher.Verificar("clave", "sal", PasswordHasher.Hash("clave", "sal")));
-            Assert.False(PasswordHasher.Verificar("Clave", "sal", PasswordHasher.Hash("clave", "sal")));
+            // PBKDF2-HMAC-SHA256 of "clave" with salt "salsalsal", 100,000 iterations, in Base64.
+            Assert.Equal("TpYXi6E1+9Hq5DADU38oUy++4qbnDQKRxZ++YhzGVnk=", PasswordHasher.Hash("clave", "salsalsal"));
+            Assert.True(PasswordHasher.Verificar("clave", "salsalsal", PasswordHasher.Hash("clave", "salsalsal")));
+            Assert.False(PasswordHasher.Verificar("Clave", "salsalsal", PasswordHasher.Hash("clave", "salsalsal")));
         }
 
         [Fact]
@@ -92,9 +92,11 @@ namespace NortaNo.Tests
             Assert.Equal(0, productos.ObtenerPorId(te.Id).Stock);
 
             var sinStock = new Venta();
+            sinStock.Lineas.Add(new VentaLinea { ProductoId = cafe.Id, Cantidad = 2 });
             sinStock.Lineas.Add(new VentaLinea { ProductoId = te.Id, Cantidad = 1 });
             Assert.Throws<InvalidOperationException>(() => ventas.Confirmar(sinStock));
             Assert.Equal(0, sinStock.Id);
+            Assert.Equal(7, productos.ObtenerPorId(cafe.Id).Stock);
             Assert.Single(ventas.ObtenerPorRangoDeFecha(DateTime.MinValue, DateTime.MaxValue));
         }
 

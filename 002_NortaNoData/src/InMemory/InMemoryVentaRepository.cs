@@ -26,9 +26,26 @@ namespace NortaNo.Data.InMemory
             if (venta.Lineas.Count == 0) throw new InvalidOperationException("Una venta necesita al menos una línea");
 
             // Stock is taken out before the sale gets an Id or is stored, so a sale refused for
-            // stock gets no Id and is not kept.
-            foreach (var linea in venta.Lineas)
-                _productos.DescontarStock(linea.ProductoId, linea.Cantidad);
+            // stock gets no Id and is not kept, and the lines already taken out are put back.
+            int descontadas = 0;
+            try
+            {
+                foreach (var linea in venta.Lineas)
+                {
+                    _productos.DescontarStock(linea.ProductoId, linea.Cantidad);
+                    descontadas++;
+                }
+            }
+            catch
+            {
+                foreach (var linea in venta.Lineas.Take(descontadas))
+                {
+                    var producto = _productos.ObtenerPorId(linea.ProductoId);
+                    producto.Stock += linea.Cantidad;
+                    _productos.Actualizar(producto);
+                }
+                throw;
+            }
 
             venta.Id = _nextId++;
             venta.Fecha = DateTime.Now;
