@@ -16,9 +16,10 @@ namespace NortaNo.Tests
             Assert.Equal(24, salt.Length);
             Assert.NotEqual(salt, PasswordHasher.GenerarSalt());
             // PBKDF2-HMAC-SHA256 of "clave" with salt "salsalsal", 100,000 iterations, in Base64.
-            Assert.Equal("TpYXi6E1+9Hq5DADU38oUy++4qbnDQKRxZ++YhzGVnk=", PasswordHasher.Hash("clave", "salsalsal"));
-            Assert.True(PasswordHasher.Verificar("clave", "salsalsal", PasswordHasher.Hash("clave", "salsalsal")));
-            Assert.False(PasswordHasher.Verificar("Clave", "salsalsal", PasswordHasher.Hash("clave", "salsalsal")));
+            string hash = PasswordHasher.Hash("clave", "salsalsal");
+            Assert.Equal("TpYXi6E1+9Hq5DADU38oUy++4qbnDQKRxZ++YhzGVnk=", hash);
+            Assert.True(PasswordHasher.Verificar("clave", "salsalsal", hash));
+            Assert.False(PasswordHasher.Verificar("Clave", "salsalsal", hash));
         }
 
         [Fact]
