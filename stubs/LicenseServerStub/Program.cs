@@ -2,7 +2,7 @@
 // the real licence service. It answers every heartbeat (POST /api/license/heartbeat) with a
 // refusal, "valid": false and a reason, whatever key it is sent: it makes no key valid.
 // It listens on the URL given as its first argument, by default the LicenseServerUrl that
-// 003_NortaNoUI/App.config ships with.
+// NortaNo.UI/App.config ships with.
 using System;
 using System.Net;
 using System.Text;
